@@ -543,13 +543,10 @@ namespace FarPointHelper
                 return false;
         }
 
-        /// <summary>
-        /// The last row is never tested because the loop stops at RowCount - 1.
-        /// </summary>
         public static List<int> GetSelected(SheetView sv, int colIdx)
         {
             List<int> retList = new List<int>();
-            for (int idxRow = 0; idxRow < sv.RowCount - 1; idxRow++)
+            for (int idxRow = 0; idxRow < sv.RowCount; idxRow++)
             {
                 if (IsAvailable(sv.Cells[idxRow, colIdx]))
                     retList.Add(idxRow);
@@ -1351,9 +1348,8 @@ namespace FarPointHelper
         {
             for (int i = fromColIndex; i < svFrom.ColumnCount; i++)
             {
-                // The target column is toColIndex + i, not toColIndex + (i - fromColIndex), so a
-                // nonzero fromColIndex shifts the cells right.
-                copyCellToCell(svFrom, fromRowIndex, i, svTo, toRowIndex, toColIndex + i);
+                // Column fromColIndex lands on toColIndex, and the columns after it follow.
+                copyCellToCell(svFrom, fromRowIndex, i, svTo, toRowIndex, toColIndex + (i - fromColIndex));
             }
         }
 
