@@ -114,9 +114,9 @@ namespace FarPointHelper
                 if (refDic.ContainsKey(fileNameOnly))
                 {
                     string directory = Path.GetDirectoryName(filePath);
-                    // The sheet list passed here is refDic's own list. The overload below removes
-                    // names from it, so the map entry is changed by this call.
-                    bool flag = ConvertJsonFile(filePath, refDic[fileNameOnly], directory);
+                    // The overload below removes the names it finds from the list, so it gets a
+                    // copy and the map entry stays whole for later calls.
+                    bool flag = ConvertJsonFile(filePath, new List<string>(refDic[fileNameOnly]), directory);
                     if (flag == true)
                     {
                         string updatedFilePath = Path.ChangeExtension(filePath, "json");

@@ -31,6 +31,7 @@ namespace FarPointHelper.Tests
             sv.ColumnHeader.Cells[1, 1].Tag = " name ";
             sv.ColumnHeader.Cells[1, 3].Tag = "qty";
 
+            File.Delete(ErrorLogger.LogFilePath);
             Assert.Equal(new Dictionary<int, string> { { 0, "Name" }, { 2, "Qty" } }, SheetViewHelper.getColumnHeaderTitle(sv));
             Assert.Equal(new Dictionary<string, Point> { { "name", new Point(0, 1) }, { "qty", new Point(1, 3) } }, SheetViewHelper.FindColumnHeaderTagDic(sv));
             Assert.Contains("Duplicate column header tag : Sheet1_name_", File.ReadAllText(ErrorLogger.LogFilePath));
