@@ -1231,15 +1231,14 @@ namespace FarPointHelper
                         //check if the new breaks are we're done
                         if (breaks.Count == newBreaks.Count)
                         {
-                            // done turns true as soon as the first pair of breaks matches, and the
-                            // loop stops at the first mismatch. A match only at position 0 is
-                            // therefore enough to end the repeat.
+                            // done turns true only when the loop reaches the last pair with every
+                            // pair matching; it stops at the first mismatch.
                             for (int j = 0; j < breaks.Count; j++)
                             {
                                 if (breaks[j] != newBreaks[j])
                                     break;
 
-                                done = true;
+                                done = j == breaks.Count - 1;
                             }
                         }
 
