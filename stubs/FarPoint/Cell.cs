@@ -81,6 +81,7 @@ namespace FarPoint.Win.Spread
             Cell copy = (Cell)MemberwiseClone();
             copy.Row = row;
             copy.Column = column;
+            copy.CellType = (BaseCellType)CellType?.Clone();
             return copy;
         }
 

@@ -128,6 +128,7 @@ namespace FarPoint.Win.Spread
         {
             Column copy = (Column)MemberwiseClone();
             copy.sheet = owner;
+            copy.CellType = (BaseCellType)CellType?.Clone();
             return copy;
         }
     }
