@@ -309,14 +309,15 @@ namespace FarPointHelper
         {
             Dictionary<Color, Dictionary<string, Point>> retDic = new Dictionary<Color, Dictionary<string, Point>>();
             Dictionary<string, Point> dicTagPoint = FindTagDic(sv, rowStart, rowEnd, colStart, colEnd);
+            foreach (Color color in colorList)
+                if (!retDic.ContainsKey(color))
+                    retDic.Add(color, new Dictionary<string, Point>());
             foreach (string tag in dicTagPoint.Keys)
             {
                 Point pt = dicTagPoint[tag];
                 Cell cell = sv.Cells[pt.X, pt.Y];
                 foreach (Color color in colorList)
                 {
-                    if (!retDic.ContainsKey(color))
-                        retDic.Add(color, new Dictionary<string, Point>());
                     if (cell.BackColor == color)
                         retDic[color].Add(tag, pt);
                 }
@@ -850,7 +851,7 @@ namespace FarPointHelper
                 {
                     string cbText = cb.Items[i];
                     if (cbText.Contains(')'))
-                        items.Add(cb.Items[i].Split(')')[1].Trim());
+                        items.Add(cbText.Substring(cbText.IndexOf(')') + 1).Trim());
                     else
                         items.Add(cb.Items[i].Trim());
                 }
@@ -890,7 +891,7 @@ namespace FarPointHelper
                 string searchText = text;
                 if (searchText.Contains('*'))
                 {
-                    selectedIdx = i;
+                    selectedIdx = retList.Count;
                     searchText = searchText.Replace("*", "");
                 }
 
@@ -900,7 +901,7 @@ namespace FarPointHelper
 
                     if (!updateCell)
                     {
-                        string display = searchText.Split(')')[1].Trim();
+                        string display = searchText.Substring(searchText.IndexOf(')') + 1).Trim();
                         retList.Add(new CBData(display, value));
                     }
                     else

@@ -61,6 +61,7 @@ namespace FarPointHelper.Tests
             Assert.Equal(new[] { "b" }, SheetViewHelper.FindTagDic(sv, 2, 4).Keys);
             Assert.Equal(new[] { "b" }, SheetViewHelper.FindTagDic(sv, Color.Yellow).Keys);
             Assert.Empty(SheetViewHelper.FindTagDic(sv, new List<Color> { Color.Red, Color.Yellow })[Color.Red]);
+            Assert.Empty(SheetViewHelper.FindTagDic(sv, Color.Red, 5));
             Assert.Equal(new Dictionary<string, int> { { "a", 1 }, { "b", 2 } }, SheetViewHelper.FindTagColDic(sv));
             Assert.Same(sv.Cells[1, 1], SheetViewHelper.FindTagCellDic(sv)["a"]);
             Assert.Same(sv.Cells[3, 2], SheetViewHelper.FindTagCellDic(sv, all)["b"]);

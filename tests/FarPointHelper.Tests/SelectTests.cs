@@ -29,21 +29,23 @@ namespace FarPointHelper.Tests
             sv.SheetName = "combo";
             spread.Sheets.Add(sv);
             sv.Cells[0, 3].Tag = "fruit";
-            sv.Cells[0, 3].CellType = new ComboBoxCellType { Items = new[] { "01) Apple", "Pear " }, ItemData = new[] { "1", "2" } };
+            sv.Cells[0, 3].CellType = new ComboBoxCellType { Items = new[] { "01) Apple", "Pear ", "3) Size (L)" }, ItemData = new[] { "1", "2", "3" } };
             sv.Cells[1, 3].Tag = "none";
             sv.Cells[1, 3].CellType = new ComboBoxCellType { Items = new[] { "-" }, ItemData = new[] { "-1" } };
 
-            Assert.Equal(new[] { "Apple=1", "Pear=2" }, Pairs(SheetViewHelper.getDataList(sv.Cells[0, 3])));
+            Assert.Equal(new[] { "Apple=1", "Pear=2", "Size (L)=3" }, Pairs(SheetViewHelper.getDataList(sv.Cells[0, 3])));
             Assert.Empty(SheetViewHelper.getDataList(sv.Cells[0, 0]));
             Assert.Equal(new[] { "A=1", "B,C=2" }, Pairs(SheetViewHelper.getDataList("1)A,*2)B,C", out int selected)));
             Assert.Equal(1, selected);
+            Assert.Equal(new[] { "Red=10", "Green, Blue=20", "Size (L)=30" }, Pairs(SheetViewHelper.getDataList("10)Red,20)Green, Blue,*30)Size (L)", out selected)));
+            Assert.Equal(2, selected);
             Assert.Equal(new[] { "1)A=1", "2)B,C=2" }, Pairs(SheetViewHelper.getDataList("1)A,*2)B,C", out _, true)));
 
             Dictionary<string, List<CBData>> dic = new Dictionary<string, List<CBData>> { { "fruit", null } };
             SheetViewHelper.addComboBoxDic(spread, "combo", dic);
             SheetViewHelper.addComboBoxDic(spread, "missing", dic);
             Assert.Equal(new[] { "fruit" }, dic.Keys);
-            Assert.Equal(new[] { "Apple=1", "Pear=2" }, Pairs(dic["fruit"]));
+            Assert.Equal(new[] { "Apple=1", "Pear=2", "Size (L)=3" }, Pairs(dic["fruit"]));
         }
 
         [Fact]
