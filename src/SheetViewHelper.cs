@@ -1647,11 +1647,11 @@ namespace FarPointHelper
             foreach (CBData cb in dataSelectList) //split with "_"
             {
                 string tag = cb.Value;
-                // The text after the last '_' is the code. Every copy of "_code" is removed to get
-                // the group key, for example "color_3" gives key "color" and code "3". Codes and
+                // The text after the last '_' is the code and the text before it is the group key,
+                // for example "color_3" gives key "color" and code "3". Codes and
                 // captions are joined with commas under "key_list" and "key_list_des".
                 string idx = tag.Split('_').Last();
-                string key = tag.Replace("_" + idx, "");
+                string key = tag.Contains('_') ? tag.Substring(0, tag.LastIndexOf('_')) : tag;
 
                 if (!dicReturn.ContainsKey(key))
                     dicReturn.Add(key, new List<CBData>());
@@ -1791,9 +1791,9 @@ namespace FarPointHelper
                 {
                     string key = keys[i];
                     Tuple<int, int> tuple = categoryRows[key];
-                    // A category whose first item row is hidden is dropped. When a marker sits on
-                    // the last row, Item1 points past the end.
-                    if (!sv.Rows[tuple.Item1].Visible)
+                    // A category whose first item row is hidden is dropped. A marker on the last
+                    // row has no item rows, so Item1 is past the end and the category stays.
+                    if (tuple.Item1 < sv.RowCount && !sv.Rows[tuple.Item1].Visible)
                         categoryRows.Remove(key);
                 }
             }
@@ -1868,7 +1868,7 @@ namespace FarPointHelper
                 {
                     string key = keys[i];
                     Tuple<int, int> tuple = categoryRows[key];
-                    if (!sv.Rows[tuple.Item1].Visible)
+                    if (tuple.Item1 < sv.RowCount && !sv.Rows[tuple.Item1].Visible)
                         categoryRows.Remove(key);
                 }
             }
@@ -2033,7 +2033,7 @@ namespace FarPointHelper
         {
             getCellList(sv, dic, out List<Cell> categoryList, out List<Cell> selectionList);
 
-            updateCheckBox(sv, selectionList);
+            updateCheckBox(sv, categoryList.Concat(selectionList).ToList());
             List<Cell> clist = new List<Cell>();
             clist.AddRange(categoryList);
             // The cell to the right of each category is added too, so its label keeps the default

@@ -162,6 +162,7 @@ namespace FarPointHelper
                     }
                 }
             }
+            track_spread.Dispose();
             //remove sheet that has sucessufly retreive.
             foreach (DataTable dt in dsMessageBox.Tables)
             {

@@ -122,6 +122,10 @@ namespace FarPointHelper.Tests
             Dictionary<string, List<string>> dic = SheetViewHelper.getSelectionDic(sv);
             Assert.Equal(new[] { "fruit" }, dic.Keys);
             Assert.Equal(new[] { "pear" }, dic["fruit"]);
+
+            sv.Cells[4, 1].CellType = new ButtonCellType();
+            sv.Cells[4, 2].Value = "herb";
+            Assert.Equal(new[] { "fruit", "herb" }, SheetViewHelper.getCategorySelection(sv, true).Keys);
         }
 
         /// <summary>
@@ -156,6 +160,9 @@ namespace FarPointHelper.Tests
             Assert.Equal(new[] { false, false, false, true, true }, Enumerable.Range(0, 5).Select(r => sv.Rows[r].Visible));
             Assert.Equal(new[] { "select_cat_b" }, SheetViewHelper.getCategorySelectionEx(sv, true).Keys);
             Assert.Equal(new[] { "b1" }, SheetViewHelper.getSelectionListEx(sv));
+
+            CheckBox(sv, 4, 1, "cat_c");
+            Assert.Equal(new[] { "select_cat_b", "cat_c" }, SheetViewHelper.getCategorySelectionEx(sv, true).Keys);
         }
 
         [Fact]
@@ -174,7 +181,7 @@ namespace FarPointHelper.Tests
             Assert.Equal(new[] { sv.Cells[2, 2] }, items);
 
             SheetViewHelper.updateAll(sv, dic, Color.Gray);
-            Assert.Equal(new object[] { false, false, true, false, false }, new[] { sv.Cells[0, 1], sv.Cells[1, 2], sv.Cells[2, 2], sv.Cells[3, 1], sv.Cells[4, 2] }.Select(c => c.Value));
+            Assert.Equal(new object[] { true, false, true, false, false }, new[] { sv.Cells[0, 1], sv.Cells[1, 2], sv.Cells[2, 2], sv.Cells[3, 1], sv.Cells[4, 2] }.Select(c => c.Value));
             Assert.Equal(new[] { Color.Empty, Color.Empty, Color.Gray, Color.Empty, Color.Gray }, new[] { sv.Cells[0, 1], sv.Cells[0, 2], sv.Cells[1, 2], sv.Cells[2, 2], sv.Cells[3, 1] }.Select(c => c.ForeColor));
             Assert.Equal(Color.Blue, sv.Cells[0, 0].ForeColor);
 
