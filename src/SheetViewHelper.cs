@@ -76,7 +76,7 @@ namespace FarPointHelper
                             if (retDic.ContainsKey(tag))
                             {
                                 string txt = "Duplicate column header tag : " + sv.SheetName + "_" + tag + "_" + retDic[tag].ToString() + "_" + cellPt.ToString();
-                                ErrorLogger er = new ErrorLogger(txt);
+                                new ErrorLogger(txt);
                             }
                             else
                                 retDic.Add(tag, cellPt);
@@ -194,7 +194,6 @@ namespace FarPointHelper
 
                         if (stTemp == tag)
                         {
-                            Point pt = new Point(rowIndex, colIndex);
                             return sv.Cells[rowIndex, colIndex];
                         }
                     }
@@ -386,7 +385,7 @@ namespace FarPointHelper
             }
             catch (Exception ex)
             {
-                ErrorLogger er = new ErrorLogger(ex);
+                new ErrorLogger(ex);
                 // If clearing fails, the error is logged and ResetValue is used as the fallback,
                 // which also resets the value.
                 cellTemp.ResetValue();
@@ -813,12 +812,11 @@ namespace FarPointHelper
                 if (fileExtension != ".xml")
                     return;
 
-                string tempFile = stFilePath;
-                string oldText = File.ReadAllText(tempFile);
+                string oldText = File.ReadAllText(stFilePath);
 
                 string newText = TextHelper.TrimXMLFile(oldText);
 
-                File.WriteAllText(tempFile, newText);
+                File.WriteAllText(stFilePath, newText);
             }
         }
 
@@ -1509,7 +1507,7 @@ namespace FarPointHelper
             // Each tag that contains "select_" owns the tagged cells below it, down to the next
             // "select" tag in its column. A tag that contains "=" becomes the group's default
             // cell, and the last one found wins. A group without one maps to null.
-            List<string> selectTags = dic.Keys.ToList().FindAll(obj => obj.Contains("select_")).ToList();
+            List<string> selectTags = dic.Keys.ToList().FindAll(obj => obj.Contains("select_"));
             foreach (string selectTag in selectTags)
             {
                 Cell cellSelect = dic[selectTag];
@@ -2239,7 +2237,7 @@ namespace FarPointHelper
             }
             catch (Exception ex)
             {
-                ErrorLogger er = new ErrorLogger(ex);
+                new ErrorLogger(ex);
             }
             finally
             {
