@@ -327,8 +327,8 @@ namespace FarPointHelper
         public static Dictionary<string, Point> FindTagDic(SheetView sv, Color color, int rowStart = 0, int rowEnd = -1, int colStart = 0, int colEnd = -1)
         {
             List<Color> colorList = new List<Color>() { color };
-            Dictionary<Color,Dictionary<string,Point>> dt = FindTagDic(sv, colorList, rowStart, rowEnd, colStart, colEnd);
-            return dt[color];
+            Dictionary<Color,Dictionary<string,Point>> colorDic = FindTagDic(sv, colorList, rowStart, rowEnd, colStart, colEnd);
+            return colorDic[color];
         }
 
         public static Dictionary<string, string> FindTagValueDic(SheetView sv, int rowStart = 0, int rowEnd = -1, int colStart = 0, int colEnd = -1)
@@ -1391,7 +1391,7 @@ namespace FarPointHelper
         }
 
         /// <summary>
-        /// stColtagAry  
+        /// stColTagList  
         /// </summary>
         /// <param name="sv"></param>
         /// <param name="stColTagList"></param>
@@ -1425,8 +1425,8 @@ namespace FarPointHelper
             {
                 // A row stays visible only when its first cell counts as checked. Listed columns
                 // are hidden, not removed.
-                Cell newTag = sv.Cells[i, 0];
-                sv.Rows[i].Visible = IsAvailable(newTag);
+                Cell cell = sv.Cells[i, 0];
+                sv.Rows[i].Visible = IsAvailable(cell);
             }
             List<int> delColList = new List<int>();
             if (colIdxList != null)
@@ -2130,10 +2130,10 @@ namespace FarPointHelper
             spread.TabStripPolicy = TabStripPolicy.Always;
             spread.HorizontalScrollBarPolicy = ScrollBarPolicy.AsNeeded;
             spread.VerticalScrollBarPolicy = ScrollBarPolicy.AsNeeded;
-            foreach (SheetView syn_sheetView1 in spread.Sheets)
+            foreach (SheetView sv in spread.Sheets)
             {
-                syn_sheetView1.OperationMode = OperationMode.ReadOnly;
-                syn_sheetView1.SelectionStyle = SelectionStyles.None;
+                sv.OperationMode = OperationMode.ReadOnly;
+                sv.SelectionStyle = SelectionStyles.None;
             }
         }
 

@@ -42,10 +42,10 @@ namespace FarPointHelper
                 FarPointHelper.SheetViewHelper.ClearValue(sv, tagInputPointDic.Values.ToList());
                 Dictionary<Point, string> strValueDic = new Dictionary<Point, string>();
                 //Get value of all input
-                foreach (string tag1 in tagInputPointDic.Keys)
+                foreach (string inputTag in tagInputPointDic.Keys)
                 {
-                    Point p = tagInputPointDic[tag1];
-                    string v = tagDicInput[tag1][i];
+                    Point p = tagInputPointDic[inputTag];
+                    string v = tagDicInput[inputTag][i];
                     // Two tags on the same cell keep the value of the first tag enumerated; later
                     // ones are dropped.
                     if (!strValueDic.ContainsKey(p))
